@@ -15,13 +15,13 @@ namespace SolviVik
         MainWindow MainWindow;
         /// <summary>
         /// Started anew on each listing; a listing that starts while an earlier one is still
-        /// running replaces this reference without aborting the earlier thread.
+        /// running aborts the earlier thread before it replaces this reference.
         /// </summary>
         Thread DirectorySizeThread;
         static DispatcherTimer DirectorySizeTimer;
         /// <summary>
         /// Set by the worker thread and cleared by the timer on the UI thread; the timer only
-        /// redraws the list while this is true.
+        /// redraws the list while this or GotAllSizes is true.
         /// </summary>
         static bool ListChanged = false;
         static bool GotAllSizes = false;
@@ -108,6 +108,7 @@ namespace SolviVik
                 string[] Directories = System.IO.Directory.GetDirectories(Path);  //Gets the path of all directories in the given path.
                 string[] Files = System.IO.Directory.GetFiles(Path);  //Gets the path of all files in the given path.
 
+                CloseThread();  //Stops the worker of the earlier listing before its rows are cleared.
                 MainWindow.Clear();  //Clears the current list in the GUI.
 
                 foreach(string Directory in Directories)  //All directories.
@@ -119,10 +120,8 @@ namespace SolviVik
                 DirectorySizeThread = new Thread(ThreadStart);  //Calculates the size of every sub directory in the list.
                 DirectorySizeThread.Priority = ThreadPriority.Highest;  //We want to highest priority possible (was neccesary for some reason).
                 DirectorySizeThread.IsBackground = true;  //We want the thread to be able to end even if it is still running after the application has been closed.
-                DirectorySizeThread.Start();
-                // Reset only after Start, so a previous run that had already finished cannot make
-                // the timer stop before this run reports anything.
                 GotAllSizes = false;
+                DirectorySizeThread.Start();
 
                 DirectorySizeTimer.Start();  //Will refresh the GUI after it has been were computed.
             }
@@ -222,7 +221,7 @@ namespace SolviVik
         /// </summary>
         private void RefreshListView(object Sender, EventArgs E)
         {
-            if (!ListChanged)  //No need to refresh the GUI if no changes to the list has been done.
+            if (!ListChanged && !GotAllSizes)  //No need to refresh the GUI if no changes to the list has been done and sizes are still being computed.
                 return;
 
             // Items.Refresh is called because Row raises no change notifications, so the view does
