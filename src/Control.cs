@@ -62,14 +62,14 @@ namespace SolviVik
                 if(Path.Substring(Path.Length - 1) != @"\")
                     Path += @"\";  //Add an slash if it does not exist in the path.
 
+                // The path is set before listing because ListCurrentDirectory reads the field; on
+                // failure the field goes back, and the button state below follows the path that stands.
+                if (!ListCurrentDirectory())  //Lists the directories and files in the current directory.
+                    Path = OldPath;  //Sets the the old path as the path is the new path failed (for example we don't have access to the directory).
+
                 // The last backslash of a drive root such as "C:\" is at index 2, so going up is
                 // only enabled below the root.
                 MainWindow.Button_Up.IsEnabled = Path.LastIndexOf(@"\") > 2 ? true : false;  //The up button in the GUI will be enabled/disabled.
-
-                // The path is set before listing because ListCurrentDirectory reads the field; on
-                // failure the field goes back, but the button state set above is left as it was.
-                if (!ListCurrentDirectory())  //Lists the directories and files in the current directory.
-                    Path = OldPath;  //Sets the the old path as the path is the new path failed (for example we don't have access to the directory).
             }
 
             return Path;
