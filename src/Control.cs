@@ -157,8 +157,8 @@ namespace SolviVik
         /// </summary>
         public static void ComputeSubDirectorySizes()
         {
-            // Runs off the UI thread while reading the shared list, and the count is read again on
-            // each pass because a new listing may clear or refill the list meanwhile.
+            // Runs off the UI thread while reading the shared list; a new listing aborts this
+            // worker before it clears or refills the list.
             for (int i = 0; i < MainWindow.List.Count; i++)  //For every directory and file.
             {
                 if (MainWindow.List[i] != null && !MainWindow.List[i].IsFile)  //Only if it is a directory (so if it is not a file).
