@@ -69,7 +69,7 @@ namespace SolviVik
 
                 // The last backslash of a drive root such as "C:\" is at index 2, so going up is
                 // only enabled below the root.
-                MainWindow.Button_Up.IsEnabled = Path.LastIndexOf(@"\") > 2 ? true : false;  //The up button in the GUI will be enabled/disabled.
+                MainWindow.Button_Up.IsEnabled = Path.LastIndexOf(@"\") > 2;  //The up button in the GUI will be enabled/disabled.
             }
 
             return Path;
