@@ -264,18 +264,16 @@ namespace SolviVik
             // unit takes over once the value reaches 0.1 of it.
             if(Size > 100000000) //Gigabytes (GB).
             {
-                double Rounder = Math.Round(Size / 1000000000.0, 2);  //Rounds the number to only include two decimals.
-                return Rounder.ToString() + " GB";
+                return Math.Round(Size / 1000000000.0, 2).ToString() + " GB";  //Rounds the number to only include two decimals.
             }
 
             if(Size > 100000)  //Megabytes (MB).
             {
-                double Rounder = Math.Round(Size / 1000000.0, 2);  //Rounds the number to only include two decimals.
-                return Rounder.ToString() + " MB";
+                return Math.Round(Size / 1000000.0, 2).ToString() + " MB";  //Rounds the number to only include two decimals.
             }
 
             if(Size > 100)  //Kilobytes (kB).
-                return (Math.Round(Size / 1000.0, 2)).ToString() + " kB";
+                return Math.Round(Size / 1000.0, 2).ToString() + " kB";
 
             // 100 bytes or fewer are shown as a bare number with no unit.
             return Size.ToString();  //Bytes.
